@@ -103,9 +103,10 @@ public class Animal
             }
             if (fertilityChance > Random.Range(0f, 100f))
             {
-                // Adds this same object again, not a new one, so the tile's list holds one
-                // creature twice.
-                Animal animal = this;
+                Animal animal = new Animal();
+                animal.animalType = animalType;
+                animal.currentTileInfo = currentTileInfo;
+                animal.SetPrey();
                 currentTileInfo.animals.Add(animal);
                 fertilityChance = 0;
             }

@@ -7,10 +7,11 @@ public class PopulationCounter : MonoBehaviour
     public int population;
 
     /// <summary>
-    /// Only refreshes the label; the population field is left as it was.
+    /// Keeps the population for the achievements and shows it on the label.
     /// </summary>
     public void UpdatePopulation(int newPopulation)
     {
+        population = newPopulation;
         populationLabel.text = newPopulation.ToString();
     }
 }

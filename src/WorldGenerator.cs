@@ -175,9 +175,9 @@ public class WorldGenerator : MonoBehaviour
     {
         if(x < tilemap.cellBounds.xMin)
         {
-            x = tilemap.cellBounds.xMax;
+            x = tilemap.cellBounds.xMax - 1;
         }
-        if(x > tilemap.cellBounds.xMax)
+        if(x >= tilemap.cellBounds.xMax)
         {
             x = tilemap.cellBounds.xMin;
         }
