@@ -156,9 +156,9 @@ public static class Scenes
         AchievementHomeGardener gardener = Achievement<AchievementHomeGardener>(0);
         gardener.desertTile = generator.worldTiles[0];
         AchievementHomeSteader steader = Achievement<AchievementHomeSteader>(1);
-        steader.populationGoal = 2500;
+        steader.populationGoal = 3000;
         AchievementHomeWrecker wrecker = Achievement<AchievementHomeWrecker>(2);
-        wrecker.lessThanPopGoal = 1000;
+        wrecker.lessThanPopGoal = 1500;
         AchievementGoodbyeWorld goodbye = Achievement<AchievementGoodbyeWorld>(3);
         goodbye.goodbyeTime = 30;
         achievementsChecker.achievements = new List<Achievement> { gardener, steader, wrecker, goodbye };
