@@ -62,7 +62,7 @@ public static class Program
                 }
                 break;
             case "quit":
-                if (Scenes.exit != null)
+                if (Scenes.current == 0)
                 {
                     Scenes.exit.Quit();
                 }
