@@ -82,9 +82,8 @@ public class TilePopout : MonoBehaviour
             // Uses unscaled time so the grow and shrink animation keeps running when the speed
             // slider slows the game.
             tilePopoutRectTransform.localScale = Vector3.Lerp(tilePopoutRectTransform.localScale, new Vector3(1, 1, 1), Time.unscaledDeltaTime * 10f);
-            // The factor is not scaled by time, so any speed of 1 or more snaps straight to the
-            // canvas centre.
-            tilePopoutRectTransform.anchoredPosition = Vector3.Lerp(tilePopoutRectTransform.anchoredPosition, new Vector3(canvas.GetComponent<RectTransform>().rect.width / 2, canvas.GetComponent<RectTransform>().rect.height / 2, 0f), tileAnchorMoveSpeed);
+            // Moves toward the canvas centre at tileAnchorMoveSpeed, also on unscaled time.
+            tilePopoutRectTransform.anchoredPosition = Vector3.Lerp(tilePopoutRectTransform.anchoredPosition, new Vector3(canvas.GetComponent<RectTransform>().rect.width / 2, canvas.GetComponent<RectTransform>().rect.height / 2, 0f), Time.unscaledDeltaTime * tileAnchorMoveSpeed);
         }
         else
         {
@@ -272,7 +271,7 @@ public class TilePopout : MonoBehaviour
 
     /// <summary>
     /// Averages desired temperature over this tile's plants, normalised to the slider range; with
-    /// no plants the division by zero gives a value that is not a number.
+    /// no plants it shows 0.
     /// </summary>
     public void PopoutPlantDesire()
     {
@@ -290,9 +289,9 @@ public class TilePopout : MonoBehaviour
                 temp += animal.desiredTemp;
             }
         }
-        // Divides twice: the sum by the count for the mean, then the mean by the maximum for a 0-1
-        // value.
-        tempSlider.value = temp / hitTile.GetAnimalTypeCount(AnimalType.PLANT) / (WorldGenerator.data.maxTemp);
+        // Divides twice: the sum by the count (at least 1) for the mean, then the mean by the
+        // maximum for a 0-1 value.
+        tempSlider.value = temp / Mathf.Max(1, hitTile.GetAnimalTypeCount(AnimalType.PLANT)) / (WorldGenerator.data.maxTemp);
 
         animalDesireGameObject.SetActive(true);
     }
@@ -311,7 +310,7 @@ public class TilePopout : MonoBehaviour
                 temp += animal.desiredTemp;
             }
         }
-        tempSlider.value = temp / hitTile.GetAnimalTypeCount(AnimalType.HERBIVORE) / (WorldGenerator.data.maxTemp);
+        tempSlider.value = temp / Mathf.Max(1, hitTile.GetAnimalTypeCount(AnimalType.HERBIVORE)) / (WorldGenerator.data.maxTemp);
 
         animalDesireGameObject.SetActive(true);
     }
@@ -330,7 +329,7 @@ public class TilePopout : MonoBehaviour
                 temp += animal.desiredTemp;
             }
         }
-        tempSlider.value = temp / hitTile.GetAnimalTypeCount(AnimalType.OMNIVORE) / (WorldGenerator.data.maxTemp);
+        tempSlider.value = temp / Mathf.Max(1, hitTile.GetAnimalTypeCount(AnimalType.OMNIVORE)) / (WorldGenerator.data.maxTemp);
 
         animalDesireGameObject.SetActive(true);
     }
@@ -349,7 +348,7 @@ public class TilePopout : MonoBehaviour
                 temp += animal.desiredTemp;
             }
         }
-        tempSlider.value = temp / hitTile.GetAnimalTypeCount(AnimalType.CARNIVORE) / (WorldGenerator.data.maxTemp);
+        tempSlider.value = temp / Mathf.Max(1, hitTile.GetAnimalTypeCount(AnimalType.CARNIVORE)) / (WorldGenerator.data.maxTemp);
 
         animalDesireGameObject.SetActive(true);
     }

@@ -157,7 +157,7 @@ public class WorldGenerator : MonoBehaviour
             x++;
 
             // When X is done, increment Y and reset X
-            if (x > maxX)
+            if (x >= maxX)
             {
                 x = 0;
                 y++;

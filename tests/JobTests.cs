@@ -156,6 +156,10 @@ public class JobTests
         Assert.Contains("desired temperature", Program.Do("desire " + species));
         Assert.Equal(mean / 200, Scenes.desireSlider.value, 4);
         Assert.DoesNotContain("desired temperature", Program.Do("close desire"));
+
+        tile.animals.RemoveAll(animal => animal.animalType == type);
+        Program.Do("desire " + species);
+        Assert.Equal(0, Scenes.desireSlider.value);
     }
 
     [Fact]
