@@ -13,7 +13,7 @@ public class TileInfo
     public WorldTile specificTile;                                                      //Lower layer world tile of the tilemap
 
     public float currentTemperature;
-    public float currentMoisture;                                                       //Amound of humidity or moisture this tile has
+    public float currentMoisture;                                                       //Amount of humidity or moisture this tile has
     public bool isRaining;
 
     public List<TileInfo> neighborTileInfo = new List<TileInfo>();

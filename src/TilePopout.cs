@@ -18,11 +18,11 @@ public class TilePopout : MonoBehaviour
 
     private Vector2 originalPivotPoint;
     private Vector2 originalAnchorMin;
-    private Vector2 originalAchonrMax;
+    private Vector2 originalAnchorMax;
     private Image tileBackgroundImage;
     private Image plants;
     private Image herbivores;
-    private Image omnivoeres;
+    private Image omnivores;
     private Image carnivores;
     private Slider tempSlider;
     private Slider humidSlider;
@@ -72,7 +72,7 @@ public class TilePopout : MonoBehaviour
         originalPivotPoint = tilePopoutRectTransform.pivot;
         originalAnchorMin = tilePopoutRectTransform.anchorMin;
         // The stored pivot and anchors are kept here but never restored anywhere in this class.
-        originalAchonrMax = tilePopoutRectTransform.anchorMax;
+        originalAnchorMax = tilePopoutRectTransform.anchorMax;
     }
 
     void Update()
@@ -115,13 +115,13 @@ public class TilePopout : MonoBehaviour
             // opened at least once.
             plants = tilePopoutGameObj.transform.Find("Plants").GetComponent<Image>();
             herbivores = tilePopoutGameObj.transform.Find("Herbivores").GetComponent<Image>();
-            omnivoeres = tilePopoutGameObj.transform.Find("Omnivores").GetComponent<Image>();
+            omnivores = tilePopoutGameObj.transform.Find("Omnivores").GetComponent<Image>();
             carnivores = tilePopoutGameObj.transform.Find("Carnivores").GetComponent<Image>();
 
             //Then, set animal counts
             plants.transform.Find("Plants Count").GetComponent<TextMeshProUGUI>().text = "x " + hitTile.GetAnimalTypeCount(AnimalType.PLANT);
             herbivores.transform.Find("Herbivores Count").GetComponent<TextMeshProUGUI>().text = "x " + hitTile.GetAnimalTypeCount(AnimalType.HERBIVORE);
-            omnivoeres.transform.Find("Omnivores Count").GetComponent<TextMeshProUGUI>().text = "x " + hitTile.GetAnimalTypeCount(AnimalType.OMNIVORE);
+            omnivores.transform.Find("Omnivores Count").GetComponent<TextMeshProUGUI>().text = "x " + hitTile.GetAnimalTypeCount(AnimalType.OMNIVORE);
             carnivores.transform.Find("Carnivores Count").GetComponent<TextMeshProUGUI>().text = "x " + hitTile.GetAnimalTypeCount(AnimalType.CARNIVORE);
 
             //Then, set temp and humid
@@ -173,9 +173,9 @@ public class TilePopout : MonoBehaviour
             {
                 herbivores.transform.Find("Herbivores Count").GetComponent<TextMeshProUGUI>().text = "x " + hitTile.GetAnimalTypeCount(AnimalType.HERBIVORE);
             }
-            if(omnivoeres != null)
+            if(omnivores != null)
             {
-                omnivoeres.transform.Find("Omnivores Count").GetComponent<TextMeshProUGUI>().text = "x " + hitTile.GetAnimalTypeCount(AnimalType.OMNIVORE);
+                omnivores.transform.Find("Omnivores Count").GetComponent<TextMeshProUGUI>().text = "x " + hitTile.GetAnimalTypeCount(AnimalType.OMNIVORE);
             }
             if(carnivores != null)
             {

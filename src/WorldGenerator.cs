@@ -243,27 +243,27 @@ public class WorldGenerator : MonoBehaviour
             if (!tileInfo.icons.Find(x => x.name.Contains("PlantWorldIcon"))
                 && tileInfo.GetAnimalTypeCount(AnimalType.PLANT) > 0)
             {
-                tileInfo.icons.Add(InstaniateIcons(tileInfo, plantIcon));
+                tileInfo.icons.Add(InstantiateIcons(tileInfo, plantIcon));
             }
             if (!tileInfo.icons.Find(x => x.name.Contains("HerbivoreWorldIcon"))
                 && tileInfo.GetAnimalTypeCount(AnimalType.HERBIVORE) > 0)
             {
-                tileInfo.icons.Add(InstaniateIcons(tileInfo, herbIcon));
+                tileInfo.icons.Add(InstantiateIcons(tileInfo, herbIcon));
             }
             if (!tileInfo.icons.Find(x => x.name.Contains("OmnivoreWorldIcon"))
                 && tileInfo.GetAnimalTypeCount(AnimalType.OMNIVORE) > 0)
             {
-                tileInfo.icons.Add(InstaniateIcons(tileInfo, omniIcon));
+                tileInfo.icons.Add(InstantiateIcons(tileInfo, omniIcon));
             }
             if (!tileInfo.icons.Find(x => x.name.Contains("CarnivoreWorldIcon"))
                 && tileInfo.GetAnimalTypeCount(AnimalType.CARNIVORE) > 0)
             {
-                tileInfo.icons.Add(InstaniateIcons(tileInfo, carniIcon));
+                tileInfo.icons.Add(InstantiateIcons(tileInfo, carniIcon));
             }
         }
     }
 
-    public GameObject InstaniateIcons(TileInfo tileInfo, GameObject icon)
+    public GameObject InstantiateIcons(TileInfo tileInfo, GameObject icon)
     {
         float rngX = Random.Range(-0.4f, 0.4f);
         float rngY = Random.Range(-0.4f, 0.4f);
