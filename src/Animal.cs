@@ -123,15 +123,15 @@ public class Animal
         {
             if (currentTileInfo.neighborTileInfo[i] != null)
             {
-                float currentTempTemp = currentTileInfo.currentTemperature;
-                float otherTempTemp = currentTileInfo.neighborTileInfo[i].currentTemperature;
+                float currentTemp = currentTileInfo.currentTemperature;
+                float otherTemp = currentTileInfo.neighborTileInfo[i].currentTemperature;
 
                 float currSeekAnimalCount = currentTileInfo.GetAnimalTypeCount(animalType);
 
                 float seekPreyThere = 0;
                 float seekPreyHere = 0;
                 float seekPredatorHere = 0;
-                if (Mathf.Abs(desiredTemp - currentTempTemp) > Mathf.Abs(desiredTemp - otherTempTemp))
+                if (Mathf.Abs(desiredTemp - currentTemp) > Mathf.Abs(desiredTemp - otherTemp))
                 {
                     migrateChance += 15;
                 }
@@ -206,25 +206,25 @@ public class Animal
                 }
                 else
                 {
-                    int packCount = 0;
+                    int preyCount = 0;
                     if(animalType == AnimalType.CARNIVORE)
                     {
-                        packCount += currentTileInfo.GetAnimalTypeCount(AnimalType.HERBIVORE);
-                        packCount += currentTileInfo.GetAnimalTypeCount(AnimalType.OMNIVORE);
+                        preyCount += currentTileInfo.GetAnimalTypeCount(AnimalType.HERBIVORE);
+                        preyCount += currentTileInfo.GetAnimalTypeCount(AnimalType.OMNIVORE);
                     }
                     else if(animalType == AnimalType.HERBIVORE)
                     {
-                        packCount += currentTileInfo.GetAnimalTypeCount(AnimalType.PLANT);
+                        preyCount += currentTileInfo.GetAnimalTypeCount(AnimalType.PLANT);
                     }
                     else if (animalType == AnimalType.OMNIVORE)
                     {
-                        packCount += currentTileInfo.GetAnimalTypeCount(AnimalType.HERBIVORE);
-                        packCount += currentTileInfo.GetAnimalTypeCount(AnimalType.CARNIVORE);
-                        packCount += currentTileInfo.GetAnimalTypeCount(AnimalType.PLANT);
+                        preyCount += currentTileInfo.GetAnimalTypeCount(AnimalType.HERBIVORE);
+                        preyCount += currentTileInfo.GetAnimalTypeCount(AnimalType.CARNIVORE);
+                        preyCount += currentTileInfo.GetAnimalTypeCount(AnimalType.PLANT);
                     }
-                    // packCount only gates whether any prey exists; the prey type is then chosen
+                    // preyCount only gates whether any prey exists; the prey type is then chosen
                     // at random and may have none here.
-                    if (prey != null && packCount > 0)
+                    if (prey != null && preyCount > 0)
                     {
                         AnimalType animalToEat = prey[Random.Range(0, prey.Count)];
                         List<Animal> listOfAnimalsToEat = currentTileInfo.GetListByAnimalType(animalToEat);
@@ -247,8 +247,7 @@ public class Animal
     public void ReleaseEnergy()
     {
         // Returns energy in proportion to fullness: energyValue 0.01 at hunger 50 gives 0.005.
-        float deltaTemp = energyValue * (hunger / 100f);
-        World.data.energyBar.UpdateEnergy(deltaTemp);
+        World.data.energyBar.UpdateEnergy(energyValue * (hunger / 100f));
     }
 
     public bool IsDead()

@@ -114,15 +114,15 @@ public class TileInfo
 
     public List<Animal> GetListByAnimalType(AnimalType animalType)
     {
-        List<Animal> animal = new List<Animal>();
+        List<Animal> animalsOfType = new List<Animal>();
         foreach (Animal creature in animals)
         {
             if (creature.animalType == animalType && creature.isAlive)
             {
-                animal.Add(creature);
+                animalsOfType.Add(creature);
             }
         }
-        return animal;
+        return animalsOfType;
     }
 
     /// <summary>
@@ -176,11 +176,11 @@ public class TileInfo
                     int rngNum = Random.Range(0, 100);
                     if (currentMoisture > rngNum)
                     {
-                        Animal ani = new Animal();
-                        ani.animalType = AnimalType.PLANT;
-                        ani.currentTileInfo = this;
-                        ani.SetPrey();
-                        animals.Add(ani);
+                        Animal plant = new Animal();
+                        plant.animalType = AnimalType.PLANT;
+                        plant.currentTileInfo = this;
+                        plant.SetPrey();
+                        animals.Add(plant);
                         currentMoisture -= 10;
                         currentMoisture = Mathf.Clamp(currentMoisture, 0, WorldGenerator.data.maxHumidity);
                     }

@@ -28,7 +28,7 @@ public class TilemapInput : MonoBehaviour
     /// </summary>
     public TileInfo GetClosestTileToPosition(Vector3 pos)
     {
-        float closestTile = float.PositiveInfinity;
+        float closestDistance = float.PositiveInfinity;
 
         TileInfo closestTileInfo = null;
 
@@ -36,9 +36,9 @@ public class TilemapInput : MonoBehaviour
         {
             float dist = (pos - tileInfo.worldPos).sqrMagnitude;
 
-            if (dist < closestTile)
+            if (dist < closestDistance)
             {
-                closestTile = dist;
+                closestDistance = dist;
                 closestTileInfo = tileInfo;
             }
         }

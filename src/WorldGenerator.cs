@@ -136,8 +136,8 @@ public class WorldGenerator : MonoBehaviour
     private float[] GenerateNoise(float stepX, float stepY)
     {
         // Pick a random offset
-        float rngL = Random.value;
-        float rngM = Random.value;
+        float offsetX = Random.value;
+        float offsetY = Random.value;
 
         // Cache boundaries
         int maxX = tilemap.cellBounds.size.x;
@@ -151,7 +151,7 @@ public class WorldGenerator : MonoBehaviour
 
         for (int i = 0; i < placedTiles.Count; i++)
         {
-            noise[i] = Mathf.PerlinNoise(rngL + x * stepX, rngM + y * stepY);
+            noise[i] = Mathf.PerlinNoise(offsetX + x * stepX, offsetY + y * stepY);
 
             // Increment position across X and Y
             x++;
@@ -267,12 +267,12 @@ public class WorldGenerator : MonoBehaviour
     {
         float rngX = Random.Range(-0.4f, 0.4f);
         float rngY = Random.Range(-0.4f, 0.4f);
-        GameObject iInstance = Instantiate(icon);
-        iInstance.transform.position 
+        GameObject iconInstance = Instantiate(icon);
+        iconInstance.transform.position 
             = new Vector2(tileInfo.worldPos.x + rngX, tileInfo.worldPos.y + rngY);
         // Scales the icon to the tile sprite, so a tile with no specificTile would fail here.
-        iInstance.transform.localScale = new Vector2(tileInfo.specificTile.sprite.bounds.size.x / 16, tileInfo.specificTile.sprite.bounds.size.y / 16);
-        return iInstance;
+        iconInstance.transform.localScale = new Vector2(tileInfo.specificTile.sprite.bounds.size.x / 16, tileInfo.specificTile.sprite.bounds.size.y / 16);
+        return iconInstance;
     }
 
     /// <summary>
