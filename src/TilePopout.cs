@@ -110,7 +110,7 @@ public class TilePopout : MonoBehaviour
 
             //Set the appropriate info
             //First, get the references
-            tileBackgroundImage.GetComponent<Image>().sprite = hitTile.specificTile.sprite;
+            tileBackgroundImage.sprite = hitTile.specificTile.sprite;
             // These references are set only here, so Tick skips the counts until the popout has
             // opened at least once.
             plants = tilePopoutGameObj.transform.Find("Plants").GetComponent<Image>();
@@ -163,7 +163,7 @@ public class TilePopout : MonoBehaviour
             //First, get the references
             if (tileBackgroundImage != null && hitTile.specificTile != null)
             {
-                tileBackgroundImage.GetComponent<Image>().sprite = hitTile.specificTile.sprite;
+                tileBackgroundImage.sprite = hitTile.specificTile.sprite;
             }
             if(plants != null)
             {
@@ -276,9 +276,7 @@ public class TilePopout : MonoBehaviour
     public void PopoutPlantDesire()
     {
         var tileImage = animalDesireGameObject.transform.Find("TileImage").GetComponent<Image>();
-        // This local hides the tile's temperature slider field, so only the desire panel is
-        // changed.
-        var tempSlider = animalDesireGameObject.transform.Find("TemperatureSlider").GetComponent<Slider>();
+        var desireSlider = animalDesireGameObject.transform.Find("TemperatureSlider").GetComponent<Slider>();
 
         tileImage.sprite = hitTile.specificTile.sprite;
         float temp = 0;
@@ -291,7 +289,7 @@ public class TilePopout : MonoBehaviour
         }
         // Divides twice: the sum by the count (at least 1) for the mean, then the mean by the
         // maximum for a 0-1 value.
-        tempSlider.value = temp / Mathf.Max(1, hitTile.GetAnimalTypeCount(AnimalType.PLANT)) / (WorldGenerator.data.maxTemp);
+        desireSlider.value = temp / Mathf.Max(1, hitTile.GetAnimalTypeCount(AnimalType.PLANT)) / (WorldGenerator.data.maxTemp);
 
         animalDesireGameObject.SetActive(true);
     }
@@ -299,7 +297,7 @@ public class TilePopout : MonoBehaviour
     public void PopoutHerbDesire()
     {
         var tileImage = animalDesireGameObject.transform.Find("TileImage").GetComponent<Image>();
-        var tempSlider = animalDesireGameObject.transform.Find("TemperatureSlider").GetComponent<Slider>();
+        var desireSlider = animalDesireGameObject.transform.Find("TemperatureSlider").GetComponent<Slider>();
 
         tileImage.sprite = hitTile.specificTile.sprite;
         float temp = 0;
@@ -310,7 +308,7 @@ public class TilePopout : MonoBehaviour
                 temp += animal.desiredTemp;
             }
         }
-        tempSlider.value = temp / Mathf.Max(1, hitTile.GetAnimalTypeCount(AnimalType.HERBIVORE)) / (WorldGenerator.data.maxTemp);
+        desireSlider.value = temp / Mathf.Max(1, hitTile.GetAnimalTypeCount(AnimalType.HERBIVORE)) / (WorldGenerator.data.maxTemp);
 
         animalDesireGameObject.SetActive(true);
     }
@@ -318,7 +316,7 @@ public class TilePopout : MonoBehaviour
     public void PopoutOmniDesire()
     {
         var tileImage = animalDesireGameObject.transform.Find("TileImage").GetComponent<Image>();
-        var tempSlider = animalDesireGameObject.transform.Find("TemperatureSlider").GetComponent<Slider>();
+        var desireSlider = animalDesireGameObject.transform.Find("TemperatureSlider").GetComponent<Slider>();
 
         tileImage.sprite = hitTile.specificTile.sprite;
         float temp = 0;
@@ -329,7 +327,7 @@ public class TilePopout : MonoBehaviour
                 temp += animal.desiredTemp;
             }
         }
-        tempSlider.value = temp / Mathf.Max(1, hitTile.GetAnimalTypeCount(AnimalType.OMNIVORE)) / (WorldGenerator.data.maxTemp);
+        desireSlider.value = temp / Mathf.Max(1, hitTile.GetAnimalTypeCount(AnimalType.OMNIVORE)) / (WorldGenerator.data.maxTemp);
 
         animalDesireGameObject.SetActive(true);
     }
@@ -337,7 +335,7 @@ public class TilePopout : MonoBehaviour
     public void PopoutCarniDesire()
     {
         var tileImage = animalDesireGameObject.transform.Find("TileImage").GetComponent<Image>();
-        var tempSlider = animalDesireGameObject.transform.Find("TemperatureSlider").GetComponent<Slider>();
+        var desireSlider = animalDesireGameObject.transform.Find("TemperatureSlider").GetComponent<Slider>();
 
         tileImage.sprite = hitTile.specificTile.sprite;
         float temp = 0;
@@ -348,7 +346,7 @@ public class TilePopout : MonoBehaviour
                 temp += animal.desiredTemp;
             }
         }
-        tempSlider.value = temp / Mathf.Max(1, hitTile.GetAnimalTypeCount(AnimalType.CARNIVORE)) / (WorldGenerator.data.maxTemp);
+        desireSlider.value = temp / Mathf.Max(1, hitTile.GetAnimalTypeCount(AnimalType.CARNIVORE)) / (WorldGenerator.data.maxTemp);
 
         animalDesireGameObject.SetActive(true);
     }
