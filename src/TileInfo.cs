@@ -50,11 +50,11 @@ public class TileInfo
     /// <summary>
     /// Reverse loop because a dying creature removes itself from animals during its own Tick.
     /// </summary>
-    public void Tick(float tickRate)
+    public void Tick(float time)
     {
         for (int i = animals.Count - 1; i >= 0; i--)
         {
-            animals[i].Tick(tickRate);
+            animals[i].Tick(time);
         }
         RefreshTile();
         RegrowPlant();
@@ -234,10 +234,10 @@ public class TileInfo
 
             }
         }
-        IsRaining();
+        ApplyRain();
     }
 
-    public void IsRaining()
+    public void ApplyRain()
     {
         if (isRaining)
         {

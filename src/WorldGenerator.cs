@@ -201,11 +201,11 @@ public class WorldGenerator : MonoBehaviour
         tilemap.RefreshAllTiles();
     }
 
-    public void Tick(float tickRate)
+    public void Tick(float time)
     {
         foreach (TileInfo tileInfo in placedTiles)
         {
-            tileInfo.Tick(tickRate);
+            tileInfo.Tick(time);
             AddIconsToTiles(tileInfo);
             RemoveIconsOnTiles(tileInfo);
         }
